@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DorreMex.Collision {
+
+	public class CharacterData : ScriptableObject {
+		public GameObject CharacterPrefab				= null;
+	}
+
+}
