@@ -249,6 +249,7 @@ namespace DorreMex.Collision
                 }
                 debugString += "\n";
             }
+            Debug.Log(debugString);
         }
 	}
 }

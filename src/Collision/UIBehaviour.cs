@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DorreMex.Framework.Math;
 using DorreMex.Framework.PatternsAndStructures;
-using DorreMex.Framework.StateManager;
 using DorreMex.Framework.Audio;
 using DorreMex.Framework.GUITools;
 

@@ -11,7 +11,8 @@ namespace DorreMex.Framework.NativeTools
 
         public NativeToolsManager()
         {
-            m_PlatformNativeToolsManager = new NativeToolsManagerAndroid();
+            m_PlatformNativeToolsManager = Application.platform == RuntimePlatform.IPhonePlayer ? new NativeToolsManageriOS()
+                : Application.platform == RuntimePlatform.Android ? new NativeToolsManagerAndroid() : new NativeToolsManagerPC();
         }
 
         public void ShowMessagePopup(string title, string message, string ok)
