@@ -245,7 +245,7 @@ namespace DorreMex.Collision
                   	if (grid[x, y])
                         debugString += "X";
                     else
-                        debugString += "  ";
+                        debugString += " ";
                 }
                 debugString += "\n";
             }

@@ -25,7 +25,10 @@ namespace DorreMex.Framework.GUITools
             var inputFields = m_RootObjectToReset.GetComponentsInChildren<InputField>();
             foreach(var i in inputFields)
             {
-                ResetInputField(i);
+                // Formatted fields are reset to 0 below; emptying them first would leave an empty
+                // Value that their numeral validators cannot parse.
+                if (!(i is FormattedInputField))
+                    ResetInputField(i);
             }
 
             // Check for dropdowns
