@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -9,13 +10,15 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Starts a test on a new engine: no objects, a save file of its own, no open popup, a new control
-// manager (a plain singleton that outlives scenes), and what the stand-ins print kept in Log.
+// manager (a plain singleton that outlives scenes), what the stand-ins print kept in Log, and numbers
+// read with '.' as the game's texts write them.
 public static class Fresh
 {
 	public static StringWriter Log;
 
 	public static void Engine(RuntimePlatform platform = RuntimePlatform.Android)
 	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
 		Restart(platform);
 	}

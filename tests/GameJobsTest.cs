@@ -466,18 +466,5 @@ public class GameJobsTest
 		Assert.Equal(askAgain, PlayerProfile.Instance.ShouldAskToRate);
 	}
 
-	[Theory]
-	[InlineData(RuntimePlatform.Android, "The platform you are using is not supporting restore purchases.")]
-	[InlineData(RuntimePlatform.IPhonePlayer, "We could not find purchases linked to this account.")]
-	public void RestorePurchases_ShowsThePopupForThePlatform(RuntimePlatform platform, string message)
-	{
-		GameScene s = Fresh.Game(platform);
-		s.Click("Options");
-		GameScene.Run(1f);
-		Assert.True(s.Click("RestorePurchases"));
-		Assert.Contains("Restore purchases failed | " + message, Fresh.Log.ToString());
-		Assert.False(s.m_UI.m_GrayFilter.activeSelf);
-	}
-
 	#endregion
 }

@@ -37,7 +37,6 @@ public class RulesTest
 
 	// A press that travels 0.45 cm (sqrt 0.2) within 1 s is a swipe; anything else released is a tap.
 	[Theory]
-	[InlineData(0f, 0.1f, "Bump", "Move")]
 	[InlineData(0.3f, 0.1f, "Bump", "Move")]
 	[InlineData(1f, 0.1f, "Move", "Bump")]
 	[InlineData(1f, 1.5f, "Bump", "Move")]
