@@ -29,7 +29,6 @@ namespace UnityEngine
 				m_Triggers.Add(id);
 		}
 
-		public void ResetTrigger(string name) { m_Triggers.Remove(StringToHash(name)); }
 		public void SetBool(string name, bool value) { m_Bools[StringToHash(name)] = value; }
 		public bool GetBool(string name) { int id = StringToHash(name); return m_Bools.TryGetValue(id, out bool v) && v || m_Triggers.Contains(id); }
 		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
@@ -46,8 +45,6 @@ namespace UnityEngine
 			if (m_Controller != null && m_Controller.states.Count > 0)
 				MoveTo(m_Controller.states[0]);
 		}
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_State?.name); }
 
 		// One update: enter the default state, or follow a trigger named for a state, or let time run out the state.
 		internal void UpdateAnimator(float dt)
@@ -84,21 +81,16 @@ namespace UnityEngine
 		{
 			if (m_State != null)
 				foreach (StateMachineBehaviour b in m_State.behaviours)
-					b.OnStateExit(this, new AnimatorStateInfo(m_State.name), 0);
+					b.OnStateExit(this, new AnimatorStateInfo(), 0);
 			m_State = state;
 			m_StateTime = 0;
 			foreach (StateMachineBehaviour b in state.behaviours)
-				b.OnStateEnter(this, new AnimatorStateInfo(state.name), 0);
+				b.OnStateEnter(this, new AnimatorStateInfo(), 0);
 		}
 	}
 
 	public struct AnimatorStateInfo
 	{
-		readonly string m_Name;
-
-		internal AnimatorStateInfo(string name) { m_Name = name; }
-
-		public bool IsName(string name) { return name == m_Name; }
 	}
 
 	public class RuntimeAnimatorController : Object

@@ -134,7 +134,6 @@ namespace UnityEngine
 		internal static double s_Time;
 		public static float deltaTime { get; internal set; }
 		public static float time { get { return (float)s_Time; } }
-		public static float realtimeSinceStartup { get { return (float)s_Time; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

@@ -23,18 +23,12 @@ namespace UnityEngine
 	{
 		readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
 
-		T Get<T>(int id) { return m_Values.TryGetValue(id, out object v) ? (T)v : default(T); }
 		static int Id(string name) { return Shader.PropertyToID(name); }
 
 		public void SetTexture(string name, Texture value) { m_Values[Id(name)] = value; }
 		public void SetFloat(string name, float value) { m_Values[Id(name)] = value; }
 		public void SetColor(int id, Color value) { m_Values[id] = value; }
 		public void SetTextureScale(string name, Vector2 value) { m_Values[Id(name + "_ST")] = value; }
-
-		public Texture GetTexture(string name) { return Get<Texture>(Id(name)); }
-		public float GetFloat(string name) { return Get<float>(Id(name)); }
-		public Color GetColor(int id) { return Get<Color>(id); }
-		public Vector2 GetTextureScale(string name) { return Get<Vector2>(Id(name + "_ST")); }
 	}
 
 	public enum FilterMode { Point, Bilinear, Trilinear }
