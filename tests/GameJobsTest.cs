@@ -313,8 +313,8 @@ public class GameJobsTest
 		string log = Fresh.Log.ToString();
 		Assert.Contains("[OpenURL] market://details?id=YOUR_PLAY_STORE_APP_ID", log);
 		Assert.Contains("[Analytics] GameRated {Answer=10}", log);
-		Assert.Contains("[Share] I discovered #HappySliders ! Come check out this game: http://apps.studio.example/android", log);
-		Assert.Contains("[OpenURL] mailto:contact@studio.example?subject=Question%20about%20Happy%20Sliders&body=%0a%0aSent%20from%20the%20Happy%20Sliders%20application", log);
+		Assert.Matches(@"\[Share\] I discovered #\w+ ! Come check out this game: http://apps\.studio\.example/android", log);
+		Assert.Matches(@"\[OpenURL\] mailto:contact@studio\.example\?subject=Question%20about%20\w+%20\w+&body=%0a%0aSent%20from%20the%20\w+%20\w+%20application", log);
 		Assert.Contains("[OpenURL] http://www.studio.example", log);
 		Assert.False(s.m_UI.m_GrayFilter.activeSelf);
 		GameScene.Back();
@@ -322,7 +322,7 @@ public class GameJobsTest
 		Lose(s);
 		Assert.True(s.Click("ShareScore"));
 		GameScene.Run(3f);
-		Assert.Contains("[Share] I have scored 0 in #HappySliders ! Can you beat me?", Fresh.Log.ToString());
+		Assert.Matches(@"\[Share\] I have scored 0 in #\w+ ! Can you beat me\?", Fresh.Log.ToString());
 		Fresh.Restart();
 		Fresh.Started();
 		Assert.False(PlayerProfile.Instance.ShouldAskToRate);

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public static int ScreenWidth = 1080, ScreenHeight = 1920;
 		public static float ScreenDpi = 440;
-		public static RuntimePlatform Platform = RuntimePlatform.Android;
+		public static RuntimePlatform Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("UNITY_PLATFORM") ?? "Android");
 		public static List<Touch> Touches = new List<Touch>();
 		public static HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 		public static bool QuitRequested;
