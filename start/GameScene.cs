@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using DorreMex.Collision;
 using DorreMex.Framework.Audio;
 using DorreMex.Framework.GUITools;
+using DorreMex.Framework.Math;
 using DorreMex.Framework.NativeTools.Ads;
 
 public class GameScene
@@ -305,6 +306,13 @@ public class GameScene
 	{
 		Host.KeysDown.Add(KeyCode.Escape);
 		Host.RunFrame(c_FrameStep);
+	}
+
+	// The map tile the character stands on (or slides over).
+	public IntVector2 CharacterTile()
+	{
+		Vector3 position = m_Controller.Character.transform.localPosition;
+		return new IntVector2(Mathf.RoundToInt(position.x), Mathf.RoundToInt(position.z));
 	}
 
 	// The player presses only what the current screen shows.

@@ -108,8 +108,7 @@ public static class Program
 				risen.Add(tile.GetLogic().Position);
 		}
 
-		Vector3 penguin = scene.m_Controller.Character.transform.localPosition;
-		IntVector2 penguinTile = new IntVector2(Mathf.RoundToInt(penguin.x), Mathf.RoundToInt(penguin.z));
+		IntVector2 penguinTile = scene.CharacterTile();
 		StringBuilder text = new StringBuilder();
 		for (int y = map.Height + 1; y >= 0; y--)
 		{

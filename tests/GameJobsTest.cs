@@ -49,12 +49,6 @@ public class GameJobsTest
 
 	static Map Map() => UnityEngine.Object.FindObjectOfType<MapBehaviour>().GetLogic();
 
-	static IntVector2 Penguin(GameScene s)
-	{
-		Vector3 p = s.m_Controller.Character.transform.localPosition;
-		return new IntVector2(Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.z));
-	}
-
 	static bool Screen(GameScene s, UIFlowScreen screen) => s.m_Flow.GetCurrentScreen() == screen;
 
 	static bool Canvas(GameScene s) => s.m_Controller.GetComponent<TutorialController>().m_TutorialCanvas.gameObject.activeSelf;
@@ -156,7 +150,7 @@ public class GameJobsTest
 		Assert.Equal(new IntVector2(4, 6), Map().GetObjectiveTile().Position);
 		Assert.True(Canvas(s));
 		Step(Vector2.right);
-		Assert.Equal(new IntVector2(4, 3), Penguin(s));
+		Assert.Equal(new IntVector2(4, 3), s.CharacterTile());
 		Step(Vector2.up);
 		Assert.False(Canvas(s));
 		GameScene.Run(1f);
@@ -175,13 +169,13 @@ public class GameJobsTest
 	{
 		GameScene s = Tutorial();
 		Step(Vector2.right);
-		Assert.Equal(new IntVector2(4, 3), Penguin(s));
+		Assert.Equal(new IntVector2(4, 3), s.CharacterTile());
 		Assert.True(Map().GetTile(5, 3).IsObstacle);
 		Animator animator = s.m_Controller.Character.GetComponent<Animator>();
 		Assert.False(animator.GetBool("Bump"));
 		GameScene.Tap();
 		Assert.True(animator.GetBool("Bump"));
-		Assert.Equal(new IntVector2(4, 3), Penguin(s));
+		Assert.Equal(new IntVector2(4, 3), s.CharacterTile());
 	}
 
 	[Fact]
@@ -200,7 +194,7 @@ public class GameJobsTest
 		Assert.Equal("level 1", s.m_UI.m_Level.text);
 		MapBehaviour map = UnityEngine.Object.FindObjectOfType<MapBehaviour>();
 		Assert.Equal((6, 9, 1), (map.Width, map.Height, map.FakeCount));
-		Assert.Equal(map.GetLogic().GetStartingTile().Position, Penguin(s));
+		Assert.Equal(map.GetLogic().GetStartingTile().Position, s.CharacterTile());
 		Assert.NotEqual(water, Shader.GetGlobalColor("g_WaterTint"));
 	}
 
@@ -247,9 +241,9 @@ public class GameJobsTest
 		Tile start = Map().GetStartingTile();
 		GameScene.Swipe(Find(s, t => !t.IsDeath && !t.IsObjective && t != start, out end));
 		GameScene.Run(1f);
-		Assert.Equal(end.Position, Penguin(s));
+		Assert.Equal(end.Position, s.CharacterTile());
 		Assert.True(s.Click("RestartLevel"));
-		Assert.Equal(start.Position, Penguin(s));
+		Assert.Equal(start.Position, s.CharacterTile());
 		Assert.True(Until(() => Screen(s, s.m_UI.m_GameOverScreen), 100f));
 		GameScene.Run(1f);
 		Assert.True(s.Click("Restart"));
@@ -257,7 +251,7 @@ public class GameJobsTest
 		Assert.True(Screen(s, s.m_UI.m_GameUI));
 		Assert.Equal("level 0", s.m_UI.m_Level.text);
 		Assert.Equal(5, UnityEngine.Object.FindObjectOfType<MapBehaviour>().Width);
-		Assert.Equal(Map().GetStartingTile().Position, Penguin(s));
+		Assert.Equal(Map().GetStartingTile().Position, s.CharacterTile());
 		Assert.Equal(1f, s.m_UI.m_Timer.fillAmount);
 	}
 
@@ -376,11 +370,11 @@ public class GameJobsTest
 		GameScene s = Tutorial();
 		foreach (Vector2 swipe in new[] { Vector2.left, Vector2.up, Vector2.down })
 			Step(swipe);
-		Assert.Equal(new IntVector2(2, 3), Penguin(s));
+		Assert.Equal(new IntVector2(2, 3), s.CharacterTile());
 		Step(Vector2.right);
 		foreach (Vector2 swipe in new[] { Vector2.left, Vector2.down, Vector2.right })
 			Step(swipe);
-		Assert.Equal(new IntVector2(4, 3), Penguin(s));
+		Assert.Equal(new IntVector2(4, 3), s.CharacterTile());
 		Assert.True(Canvas(s));
 	}
 
@@ -395,7 +389,7 @@ public class GameJobsTest
 		Tile end;
 		GameScene.Swipe(Find(s, t => t.IsDeath == water && !t.IsObjective && t != Map().GetStartingTile(), out end));
 		GameScene.Run(1f);
-		Assert.Equal(end.Position, Penguin(s));
+		Assert.Equal(end.Position, s.CharacterTile());
 		GameScene.Run(2f);
 		Assert.Equal(water, Screen(s, s.m_UI.m_GameOverScreen));
 	}
@@ -422,7 +416,7 @@ public class GameJobsTest
 		Vector2 centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
 		Host.Touches.Add(new Touch { fingerId = 1, phase = TouchPhase.Began, position = centre });
 		GameScene.Swipe(Vector2.right);
-		Assert.NotEqual(new IntVector2(4, 3), Penguin(s));
+		Assert.NotEqual(new IntVector2(4, 3), s.CharacterTile());
 		Host.Touches.Add(new Touch { fingerId = 1, phase = TouchPhase.Moved, position = centre + Vector2.up * 100 });
 		Assert.True(Until(() => s.m_UI.m_Level.text == "level 1", 2f));
 	}
