@@ -45,7 +45,9 @@ public class MultiStateButton : Button {
     public override void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
     {
         base.OnPointerClick(eventData);
-        Toggle();
+        // Only a click that the base button takes moves to the next state.
+        if (eventData.button == UnityEngine.EventSystems.PointerEventData.InputButton.Left && IsActive() && IsInteractable())
+            Toggle();
     }
 
     public void Toggle()
@@ -58,11 +60,13 @@ public class MultiStateButton : Button {
 
     public void OnButtonStateChange(bool logic)
     {
-        if (m_ButtonState < m_ButtonTextures.Count && m_ButtonTextures[m_ButtonState] != null)
-            m_AffectedImage.GetComponent<Image>().sprite = m_ButtonTextures[m_ButtonState];
+        Image image = m_AffectedImage.GetComponent<Image>();
 
-        if (m_ButtonState < m_ButtonColors.Count)
-            m_AffectedImage.GetComponent<Image>().color = m_ButtonColors[m_ButtonState];
+        if (image != null && m_ButtonState < m_ButtonTextures.Count && m_ButtonTextures[m_ButtonState] != null)
+            image.sprite = m_ButtonTextures[m_ButtonState];
+
+        if (image != null && m_ButtonState < m_ButtonColors.Count)
+            image.color = m_ButtonColors[m_ButtonState];
 
         // Passing false updates only the visuals.
         if (logic)

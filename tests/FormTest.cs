@@ -93,17 +93,6 @@ public class FormTest
 	}
 
 	[Fact]
-	public void NumeralCheck_NonNumericText_ThrowsFormatException()
-	{
-		Form();
-		GameObject root = Inactive();
-		V check = Add<V>(root, "age");
-		check.GetComponent<InputField>().text = "abc";
-		check.m_ValueComputationMethodType = V.ValidationValueComputationMethod.Numeral;
-		Assert.Throws<FormatException>(() => root.SetActive(true));
-	}
-
-	[Fact]
 	public void FormulaField_NullVariable_LoggedWithItsPath()
 	{
 		FormExample form = Form();
@@ -120,6 +109,8 @@ public class FormTest
 	[InlineData(V.ValidationType.MoreOrEqual, V.ValidationValueComputationMethod.Numeral, "3", "3", true)]
 	[InlineData(V.ValidationType.Less, V.ValidationValueComputationMethod.Numeral, "3", "3", false)]
 	[InlineData(V.ValidationType.LessOrEqual, V.ValidationValueComputationMethod.Numeral, "3", "3", true)]
+	[InlineData(V.ValidationType.MoreOrEqual, V.ValidationValueComputationMethod.Numeral, "abc", "1", false)]
+	[InlineData(V.ValidationType.MoreOrEqual, V.ValidationValueComputationMethod.FormattedFieldNumeral, "", "1", false)]
 	[InlineData(V.ValidationType.Less, V.ValidationValueComputationMethod.FormattedFieldNumeral, "1234", "1235", true)]
 	[InlineData(V.ValidationType.More, V.ValidationValueComputationMethod.CustomMethod, "abcd", "3", true)]
 	public void InputCheck_TestsTheComputedValue(V.ValidationType type, V.ValidationValueComputationMethod method, string text, string value, bool valid)

@@ -274,6 +274,26 @@ public class GameJobsTest
 	}
 
 	[Fact]
+	public void Sound_MuteButton_TakesOnlyTheClicksItsButtonTakes_AndColorsOnlyAnImage()
+	{
+		GameScene s = Fresh.Game();
+		s.Click("Options");
+		GameScene.Run(1f);
+		MultiStateButton mute = s.m_UI.m_MuteButton[0];
+		mute.OnPointerClick(new UnityEngine.EventSystems.PointerEventData { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
+		Assert.Equal(1, mute.m_ButtonState);
+		mute.interactable = false;
+		s.Click("Mute");
+		Assert.Equal(1, mute.m_ButtonState);
+		Assert.Equal(1f, AudioListener.volume);
+		mute.interactable = true;
+		mute.m_AffectedImage = new GameObject("Label").AddComponent<UnityEngine.UI.Text>();
+		mute.m_ButtonColors = new List<Color> { Color.white, Color.black };
+		s.Click("Mute");
+		Assert.Equal(0f, AudioListener.volume);
+	}
+
+	[Fact]
 	public void Navigation_OptionsAndBack_BackKeyAsksToQuit()
 	{
 		GameScene s = Saved();

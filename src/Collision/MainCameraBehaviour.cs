@@ -50,9 +50,11 @@ namespace DorreMex.Collision {
 			m_Camera.clearFlags			= CameraClearFlags.Depth;
 			m_Camera.targetTexture		= null;
 
+			RenderTexture previous		= RenderTexture.active;
 		    RenderTexture.active 		= m_ScreenshotRenderTexture;
 		    m_ScreenshotTexture.ReadPixels(new Rect(0, 0, m_ScreenshotRenderTexture.width, m_ScreenshotRenderTexture.height), 0, 0);
     		m_ScreenshotTexture.Apply();
+			RenderTexture.active		= previous;
 
 			return m_ScreenshotTexture;
 		}

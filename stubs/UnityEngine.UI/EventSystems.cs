@@ -27,5 +27,8 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData
 	{
+		public enum InputButton { Left, Right, Middle }
+
+		public InputButton button;
 	}
 }

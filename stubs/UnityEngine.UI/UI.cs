@@ -59,7 +59,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick( PointerEventData eventData )
 		{
-			if( IsActive() && IsInteractable() )
+			if( eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable() )
 				onClick.Invoke();
 		}
 	}

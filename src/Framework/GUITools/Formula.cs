@@ -21,8 +21,8 @@ namespace DorreMex.Framework.GUITools
             float[] vars = new float[m_Variables.Count];
             for (int i = 0; i < m_Variables.Count; i++)
             {
-                // An empty Value counts as 0.
-                if (m_Variables[i].Value == string.Empty)
+                // A null entry, reported by AddListener, or an empty Value counts as 0.
+                if (m_Variables[i] == null || m_Variables[i].Value == string.Empty)
                     vars[i] = 0;
                 else
                     vars[i] = float.Parse(m_Variables[i].Value);

@@ -70,14 +70,16 @@ namespace DorreMex.Framework.GUITools
             switch (m_ValueComputationMethodType)
             {
                 case ValidationValueComputationMethod.Numeral:
-                    // float.Parse throws FormatException on empty or non-numeric text.
-                    m_NumeralValue = float.Parse(raw);
+                    // Empty or non-numeric text is invalid.
+                    if (!float.TryParse(raw, out m_NumeralValue))
+                        return false;
                     break;
 
                 case ValidationValueComputationMethod.FormattedFieldNumeral:
                     // The InputField must be a FormattedInputField, otherwise the cast throws
-                    // InvalidCastException; its Value is the unformatted number.
-                    m_NumeralValue = float.Parse(((FormattedInputField)m_InputField).Value);
+                    // InvalidCastException; its Value is the unformatted number, invalid when empty.
+                    if (!float.TryParse(((FormattedInputField)m_InputField).Value, out m_NumeralValue))
+                        return false;
                     break;
 
                 case ValidationValueComputationMethod.CustomMethod:

@@ -126,8 +126,8 @@ namespace DorreMex.Framework.NativeTools.Ads
             {
                 switch(adType)
                 {
-                    case AdType.Banner:          m_Banner.Load(); break;
-                    case AdType.Interstitial:    m_Interstitial.Load(); break;
+                    case AdType.Banner:          if( m_Banner != null ) m_Banner.Load(); break;
+                    case AdType.Interstitial:    if( m_Interstitial != null ) m_Interstitial.Load(); break;
                 }
             }
         }
@@ -138,8 +138,8 @@ namespace DorreMex.Framework.NativeTools.Ads
             {
                 switch( adType )
                 {
-                    case AdType.Banner:         m_Banner.Refresh(); break;
-                    case AdType.Interstitial:   m_Interstitial.Refresh(); break;
+                    case AdType.Banner:         if( m_Banner != null ) m_Banner.Refresh(); break;
+                    case AdType.Interstitial:   if( m_Interstitial != null ) m_Interstitial.Refresh(); break;
                 }
             }
 
@@ -151,8 +151,8 @@ namespace DorreMex.Framework.NativeTools.Ads
             {
                 switch( adType )
                 {
-                    case AdType.Banner:         m_Banner.Show(); break;
-                    case AdType.Interstitial:   m_Interstitial.Show(); break;
+                    case AdType.Banner:         if( m_Banner != null ) m_Banner.Show(); break;
+                    case AdType.Interstitial:   if( m_Interstitial != null ) m_Interstitial.Show(); break;
                 }
             }
         }
@@ -163,8 +163,8 @@ namespace DorreMex.Framework.NativeTools.Ads
             {
                 switch( adType )
                 {
-                    case AdType.Banner:         m_Banner.Hide(); break;
-                    case AdType.Interstitial:   m_Interstitial.Hide(); break;
+                    case AdType.Banner:         if( m_Banner != null ) m_Banner.Hide(); break;
+                    case AdType.Interstitial:   if( m_Interstitial != null ) m_Interstitial.Hide(); break;
                 }
             }
         }
