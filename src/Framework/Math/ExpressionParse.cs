@@ -6,7 +6,7 @@ using System.Globalization;
 
 namespace DorreMex.Framework.Math
 {
-	enum ExpresionOperatorAssociativity
+	enum ExpressionOperatorAssociativity
 	{
 		Left,
 		Right
@@ -36,10 +36,10 @@ namespace DorreMex.Framework.Math
 		private class Operator
 		{
 			public int m_Precedence;
-			public ExpresionOperatorAssociativity m_Associativity;
+			public ExpressionOperatorAssociativity m_Associativity;
 			public Operation m_Operation;
 
-			public Operator(int precedence, ExpresionOperatorAssociativity associativity, Operation operation)
+			public Operator(int precedence, ExpressionOperatorAssociativity associativity, Operation operation)
 			{
 				m_Precedence = precedence;
 				m_Associativity = associativity;
@@ -49,12 +49,12 @@ namespace DorreMex.Framework.Math
 
 		private static readonly Dictionary<char, Operator> s_Operators = new Dictionary<char, Operator>
 		{
-			{ '+', new Operator(1, ExpresionOperatorAssociativity.Left, (a, b) => a + b) },
-			{ '-', new Operator(1, ExpresionOperatorAssociativity.Left, (a, b) => a - b) },
-			{ '*', new Operator(2, ExpresionOperatorAssociativity.Left, (a, b) => a * b) },
-			{ '/', new Operator(2, ExpresionOperatorAssociativity.Left, (a, b) => a / b) },
-			{ c_UnaryMinus, new Operator(3, ExpresionOperatorAssociativity.Right, (a, b) => -b) },
-			{ '^', new Operator(4, ExpresionOperatorAssociativity.Right, (a, b) => (float)System.Math.Pow(a, b)) },
+			{ '+', new Operator(1, ExpressionOperatorAssociativity.Left, (a, b) => a + b) },
+			{ '-', new Operator(1, ExpressionOperatorAssociativity.Left, (a, b) => a - b) },
+			{ '*', new Operator(2, ExpressionOperatorAssociativity.Left, (a, b) => a * b) },
+			{ '/', new Operator(2, ExpressionOperatorAssociativity.Left, (a, b) => a / b) },
+			{ c_UnaryMinus, new Operator(3, ExpressionOperatorAssociativity.Right, (a, b) => -b) },
+			{ '^', new Operator(4, ExpressionOperatorAssociativity.Right, (a, b) => (float)System.Math.Pow(a, b)) },
 		};
 
 		public static float Evaluate(string formula, float[] variables)
@@ -124,7 +124,7 @@ namespace DorreMex.Framework.Math
 		private static bool Precedes(Operator top, Operator current)
 		{
 			return top.m_Precedence > current.m_Precedence
-				|| (top.m_Precedence == current.m_Precedence && current.m_Associativity == ExpresionOperatorAssociativity.Left);
+				|| (top.m_Precedence == current.m_Precedence && current.m_Associativity == ExpressionOperatorAssociativity.Left);
 		}
 
 		private static void Apply(Stack<float> values, char op)

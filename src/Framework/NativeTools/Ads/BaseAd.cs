@@ -4,7 +4,7 @@ namespace DorreMex.Framework.NativeTools.Ads
 {
 	public abstract class BaseAd
 	{
-		private const float s_TimeBetweenRequests = 10.0f;
+		private const float c_TimeBetweenRequests = 10.0f;
 
 		protected bool m_Ready;
 		protected bool m_LoadInProgress; // Wait for real result to remove block to allow a new request
@@ -31,7 +31,7 @@ namespace DorreMex.Framework.NativeTools.Ads
 
 		protected void WaitForNextRequest()
 		{
-			m_RequestClock = s_TimeBetweenRequests;
+			m_RequestClock = c_TimeBetweenRequests;
 		}
 
         protected void LoadOrRefresh()
