@@ -68,17 +68,17 @@ namespace DorreMex.Collision {
 			float angle					= (90f - c_Angle) * Mathf.Deg2Rad;
 
 			mapCenterPosition.z		    -= c_YCoordinate * Mathf.Tan( angle );
-			mapCenterPosition.z			+= 15.4f * Mathf.Tan( angle ) * 0.65f;
+			mapCenterPosition.z			+= TileBehaviour.c_TileDepth * Mathf.Tan( angle ) * 0.65f;
 			m_Camera.orthographicSize	= ComputeCameraSize( height );
 			transform.position			= mapCenterPosition;
 		}
 
 		private static float ComputeCameraSize( int height ) {
 			
-			float heightRate		= 0.3f;
-			float unusedSpace		= 1f - heightRate;
+			float deadZones			= c_UpperDeadZone + c_LowerDeadZone;
+			float usedSpace			= 1f - deadZones;
 
-			return height * 1f * 0.5f / unusedSpace;
+			return height * TileBehaviour.c_TileHeight * 0.5f / usedSpace;
 		}
 
 		#region Transition
