@@ -294,7 +294,7 @@ namespace DorreMex.Collision {
 
 			// Save screenshot to set it on the camera
 			Texture2D screenshot		= m_Camera.UpdateScreenshot();
-			m_SecondaryCamera.UpdateScreenshot( screenshot, (Vector2)m_Map.GetObjectiveScreenPosition() );
+			m_SecondaryCamera.UpdateScreenshot( screenshot, m_Map.GetObjectiveScreenPosition() );
 			m_SecondaryCamera.ShowScreenshot();
 
 			// Change colors

@@ -173,7 +173,7 @@ namespace DorreMex.Collision
             {
                 for (var j = -yRadius; j < yRadius; j++)
                 {
-                    var w = (float) (i * i) / xRadius2 + (float) j * (float) j / yRadius2;
+                    var w = (float) (i * i) / xRadius2 + (float) j * j / yRadius2;
 
                     if (w < 1.0f)
                     {

@@ -53,8 +53,7 @@ namespace DorreMex.Collision
         
         public void ShowRateAppPopup()
         {
-            string storeUrl = string.Empty;
-            storeUrl = c_PlayStoreAppUrl;
+            string storeUrl = c_PlayStoreAppUrl;
             
             ShowRateAppPopup(
                 "Help us improve the game!",
@@ -121,8 +120,7 @@ namespace DorreMex.Collision
             });
 
             
-            string storeUrl = string.Empty;
-            storeUrl = string.Format("market://details?id={0}", c_PlayStoreAppID);
+            string storeUrl = string.Format("market://details?id={0}", c_PlayStoreAppID);
             
             Application.OpenURL(storeUrl);
         }

@@ -15,7 +15,7 @@ namespace DorreMex.Collision {
 
 		// Used to hide everything around the hole
 		private Vector3 m_FirstCameraPosition			= Vector3.zero;
-		private Vector3 m_HoleLocalPosition				= Vector2.zero;
+		private Vector3 m_HoleLocalPosition				= Vector3.zero;
 
 		///////////////////////////////////////////////////////////////////////
 

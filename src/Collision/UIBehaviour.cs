@@ -51,7 +51,7 @@ namespace DorreMex.Collision
 				UIFlowScreen currentScreen = m_FlowController.GetCurrentScreen();
                 if (currentScreen == m_LandingScreen || currentScreen == m_GameOverScreen)
                 {
-                    DorreMex.Framework.PatternsAndStructures.SingletonMonoBehaviour<NativeToolsHelper>.Instance.ShowDialogPopup("Quit the game?", "Do you want to leave the game? Penguin will miss you...", "Yes", "No", () =>
+                    SingletonMonoBehaviour<NativeToolsHelper>.Instance.ShowDialogPopup("Quit the game?", "Do you want to leave the game? Penguin will miss you...", "Yes", "No", () =>
                     {
                         Application.Quit();
                     },
@@ -107,7 +107,7 @@ namespace DorreMex.Collision
 			
 			SoundManager.Instance.SetGlobalVolume(value);
 
-			PlayerProfile.Instance.SetAndSaveSoundPreferences(value > 0 ? true : false);
+			PlayerProfile.Instance.SetAndSaveSoundPreferences(value > 0);
 
 		}
 
