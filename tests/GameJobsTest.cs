@@ -55,7 +55,7 @@ public class GameJobsTest
 
 	static int Count(string text) => Fresh.Log.ToString().Split(text).Length - 1;
 
-	// The ice's rule, from the issue: a slide stops before an obstacle, or ends in water or on the goal.
+	// The ice's rule: a slide stops before an obstacle, or ends in water or on the goal.
 	static Tile Slide(Map map, Tile from, Vector2 swipe)
 	{
 		IntVector2 step = new IntVector2(swipe);

@@ -15,7 +15,7 @@ namespace DorreMex.Framework.NativeTools
 
         private int m_RestoredItemsCount;
 
-        // Rest Purchase Result Codes
+        // Restore Purchase Result Codes
         public enum RestorePurchaseResult
         {
             NotInitialized,
